@@ -232,6 +232,15 @@ namespace IWBridge.ShapeImport
 
         #endregion Fields 
 
+        #region Constructors 
+
+        public Matrix(System.Collections.Generic.List<Position4d> rows)
+        {
+            m_matrix = rows;
+        }    // End of constructor
+
+        #endregion Constructors 
+
         #region Methods 
 
         public Position Transform(Position pt)
@@ -892,6 +901,10 @@ namespace IWBridge.ShapeImport
 
         #endregion Properties 
     }
+    public enum IWParameterType
+    {
+        Length
+    }
     public class PropertyNaming
     {
         #region Fields 
@@ -1268,6 +1281,18 @@ namespace IWBridge.ShapeImport
             m_dataIdentityParametersType = new System.Collections.Generic.Dictionary<string, PropertyNaming>();
             m_parametersType = new System.Collections.Generic.Dictionary<string, PropertyNaming>();
             m_objIds = new System.Collections.Generic.List<long>();
+        }    // End of constructor
+
+        public unsafe Feature(alx.ShapeExport.Feature* unmanagedFeature) : this()
+        {
+            m_id = new System.String(NativeMethods.WideCStr(NativeMethods.FeatureId(unmanagedFeature)));
+            m_guid = new System.String(NativeMethods.WideCStr(NativeMethods.FeatureGuid(unmanagedFeature)));
+            int objIdCount = NativeMethods.FeatureObjIdCount(unmanagedFeature);
+            for (int i = 0; i < objIdCount; i = i + 1)
+            {
+                m_objIds.Add(NativeMethods.FeatureObjId(unmanagedFeature, i));
+            }
+            System.GC.KeepAlive(this);               // Ensure not finalized early by the runtime
         }    // End of constructor
 
         #endregion Constructors 
@@ -1655,6 +1680,8 @@ namespace IWBridge.ShapeImport
 
         public Structure()
         {
+            m_components = new System.Collections.Generic.List<Feature>();
+            m_partSizes = new System.Collections.Generic.List<CrossSections>();
         }    // End of constructor
 
         #endregion Constructors 
@@ -1868,6 +1895,7 @@ namespace IWBridge.ShapeImport
             m_structureRangeEndDistance = 0;
             m_startDistanceAlongAlignment = 0;
             m_endDistanceAlongAlignment = 0;
+            m_keySections = new System.Collections.Generic.Dictionary<double, KeySection>();
         }
 
         #endregion Constructors 
